@@ -93,6 +93,8 @@ public class TileManager
 
 					// Finally, remove deprecated prefab.
 					Object.DestroyImmediate(allObjs[i], false);
+					// Hand the new top on to the second pass, which adds its sides.
+					allObjs[i] = newTile;
 
 					tops++; // Iterate tiles found.
 				}
