@@ -236,7 +236,7 @@ namespace UnityEngine
 		// A hit for each collider in the scene whose box the segment from origin along direction, maxDistance long, meets.
 		public static RaycastHit[] RaycastAll (Vector3 origin, Vector3 direction, float maxDistance) {
 			List<RaycastHit> hits = new List<RaycastHit>();
-			direction = direction * (1.0f / Mathf.Sqrt(direction.x * direction.x + direction.y * direction.y + direction.z * direction.z));
+			direction = direction.normalized;
 			float[] start = {origin.x, origin.y, origin.z};
 			float[] step = {direction.x, direction.y, direction.z};
 			foreach (Collider collider in Object.FindObjectsOfType(typeof(Collider))) {
@@ -282,6 +282,11 @@ namespace UnityEngine
 			this.z = z;
 		}
 
+		// The same direction, one long.
+		public Vector3 normalized {
+			get { return this * (1.0f / Mathf.Sqrt(x * x + y * y + z * z)); }
+		}
+
 		public static Vector3 operator + (Vector3 a, Vector3 b) {
 			return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		}
@@ -311,7 +316,7 @@ namespace UnityEngine
 		// A turn of angle degrees about axis.
 		public static Quaternion AngleAxis (float angle, Vector3 axis) {
 			float half = angle * Mathf.PI / 360.0f;
-			Vector3 unit = axis * (Mathf.Sin(half) / Mathf.Sqrt(axis.x * axis.x + axis.y * axis.y + axis.z * axis.z));
+			Vector3 unit = axis.normalized * Mathf.Sin(half);
 			return new Quaternion { x = unit.x, y = unit.y, z = unit.z, w = Mathf.Cos(half) };
 		}
 
