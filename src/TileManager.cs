@@ -163,10 +163,8 @@ public class TileManager
 		Vector3 sensor = Vector3.zero;
 		GameObject[] others = new GameObject[8];
 		int surCount = 0; // number of surrounding tiles found so far
-		// Despite the trailing notes, emptyIndex holds the cardinal index (0 to 3) of the first
-		// side where a neighbour was found, and surLoc holds the first side found empty.
-		int emptyIndex = -1; // Cardinal index of the first surrounding tile found.
-		int surLoc = -1; // Cardinal index of the first empty side found.
+		int firstTileIndex = -1; // Cardinal index of the first surrounding tile found.
+		int firstEmptyIndex = -1; // Cardinal index of the first empty side found.
 		bool double_support = false; // e.g. for the case of [0 4] or [2 6]
 		GameObject newSide;
 
@@ -227,8 +225,8 @@ public class TileManager
 								Debug.Log("TILE MANAGER: Platform counts as surrounding. surCount is now " + surCount + ".");
 							}
 
-							if (emptyIndex == -1) { // Check presence of current tile.	
-								emptyIndex = i/2;
+							if (firstTileIndex == -1) { // Check presence of current tile.	
+								firstTileIndex = i/2;
 
 								// Information
 								if (DEBUG_MSGS) {
@@ -244,8 +242,8 @@ public class TileManager
 				}
 
 				// Record for empty space in between iterations recorded
-				if (i % 2 == 0 && surLoc == -1 && !(others[i])) { // Check for the main intervals, and for the absence of a location defined, and for empty points before a tile is found.
-					surLoc = i/2;
+				if (i % 2 == 0 && firstEmptyIndex == -1 && !(others[i])) { // Check for the main intervals, and for the absence of a location defined, and for empty points before a tile is found.
+					firstEmptyIndex = i/2;
 					
 					// Information
 					if (DEBUG_MSGS) {
@@ -278,7 +276,7 @@ public class TileManager
 					Debug.Log("TILE MANAGER: --- END --- Detected fully surrounded case.");
 				}
 
-			} else if (surCount == 3) { // Should always determine 'sides empty' using ([0]...[surLoc]...[2/4] to find immediate empty facing side.
+			} else if (surCount == 3) { // Should always determine 'sides empty' using ([0]...[firstEmptyIndex]...[2/4] to find immediate empty facing side.
 
 				// Information
 				if (DEBUG_MSGS) {
@@ -286,13 +284,13 @@ public class TileManager
 				}
 				
 				newSide = (GameObject)AssetDatabase.LoadAssetAtPath("Assets/Platforms/tileBasicSides/tileBasic_sidesOne_P.prefab", typeof(GameObject));
-				// Rotation is -(90 * surLoc + 90) degrees about up; for example, an empty side at
+				// Rotation is -(90 * firstEmptyIndex + 90) degrees about up; for example, an empty side at
 				// index 1 gives -180.
-				newSide = (GameObject)Object.Instantiate(newSide, target.transform.position, Quaternion.AngleAxis(-1.0f * (90.0f * surLoc + 90.0f), Vector3.up));
+				newSide = (GameObject)Object.Instantiate(newSide, target.transform.position, Quaternion.AngleAxis(-1.0f * (90.0f * firstEmptyIndex + 90.0f), Vector3.up));
 
 				// Information
 				if (DEBUG_MSGS) {
-					Debug.Log("TILE MANAGER: --- END --- Final rotation value: " + (90.0f * surLoc + 90.0f));
+					Debug.Log("TILE MANAGER: --- END --- Final rotation value: " + (90.0f * firstEmptyIndex + 90.0f));
 				}
 
 			} else if (surCount == 1) { // Single surrounding tile case.
@@ -304,14 +302,14 @@ public class TileManager
 				
 				newSide = (GameObject)AssetDatabase.LoadAssetAtPath("Assets/Platforms/tileBasicSides/tileBasic_sidesThree_P.prefab", typeof(GameObject));
 				// With one neighbour at index 2, the rotation is -(180 - 180) = 0 degrees.
-				newSide = (GameObject)Object.Instantiate(newSide, target.transform.position, Quaternion.AngleAxis(-1.0f * (90.0f * emptyIndex - 180.0f), Vector3.up));
+				newSide = (GameObject)Object.Instantiate(newSide, target.transform.position, Quaternion.AngleAxis(-1.0f * (90.0f * firstTileIndex - 180.0f), Vector3.up));
 
 				// Information
 				if (DEBUG_MSGS) {
-					Debug.Log("TILE MANAGER: --- END --- Final rotation value: " + (90.0f * emptyIndex - 180.0f));
+					Debug.Log("TILE MANAGER: --- END --- Final rotation value: " + (90.0f * firstTileIndex - 180.0f));
 				}
 
-			} else if (surCount == 2) { // surCount == 2, supported tiles at [0], [surLoc]. Identifying empty side, 0, and side between tiles, surLoc, is important.
+			} else if (surCount == 2) { // surCount == 2, supported tiles at [0], [firstEmptyIndex]. Identifying empty side, 0, and side between tiles, firstEmptyIndex, is important.
 
 				// Use which parallel case or corner case flag as needed for filling empty side combos.
 				if (double_support) { // Parallel case.
@@ -322,11 +320,11 @@ public class TileManager
 					}
 				
 					newSide = (GameObject)AssetDatabase.LoadAssetAtPath("Assets/Platforms/tileBasicSides/tileBasic_sidesTwoParallel_P.prefab", typeof(GameObject));
-					newSide = (GameObject)Object.Instantiate(newSide, target.transform.position, Quaternion.AngleAxis(-1.0f * (90.0f * emptyIndex), Vector3.up));
+					newSide = (GameObject)Object.Instantiate(newSide, target.transform.position, Quaternion.AngleAxis(-1.0f * (90.0f * firstTileIndex), Vector3.up));
 
 					// Information
 					if (DEBUG_MSGS) {
-						Debug.Log("TILE MANAGER: --- END --- Final rotation value: " + (90.0f * emptyIndex));
+						Debug.Log("TILE MANAGER: --- END --- Final rotation value: " + (90.0f * firstTileIndex));
 					}
 
 				} else { // Corner Case
@@ -337,14 +335,14 @@ public class TileManager
 					}
 				
 					newSide = (GameObject)AssetDatabase.LoadAssetAtPath("Assets/Platforms/tileBasicSides/tileBasic_sidesTwoCorner_P.prefab", typeof(GameObject));
-					// Mathf.Sign returns 1 for zero, so surLoc 1 adds +1 and surLoc 0 adds -1; for
-					// example, neighbours at 1 and 2 with surLoc 0 give -(90 * (1 + 0 - 1)) = 0
+					// Mathf.Sign returns 1 for zero, so firstEmptyIndex 1 adds +1 and firstEmptyIndex 0 adds -1; for
+					// example, neighbours at 1 and 2 with firstEmptyIndex 0 give -(90 * (1 + 0 - 1)) = 0
 					// degrees.
-					newSide = (GameObject)Object.Instantiate(newSide, target.transform.position, Quaternion.AngleAxis(-1.0f * (90.0f * (emptyIndex + surLoc + Mathf.Sign(surLoc - 1.0f))), Vector3.up));
+					newSide = (GameObject)Object.Instantiate(newSide, target.transform.position, Quaternion.AngleAxis(-1.0f * (90.0f * (firstTileIndex + firstEmptyIndex + Mathf.Sign(firstEmptyIndex - 1.0f))), Vector3.up));
 					
 					// Information
 					if (DEBUG_MSGS) {
-						Debug.Log("TILE MANAGER: --- END --- Final rotation value: " + (90.0f * (emptyIndex + surLoc + Mathf.Sign(surLoc - 1.0f))));
+						Debug.Log("TILE MANAGER: --- END --- Final rotation value: " + (90.0f * (firstTileIndex + firstEmptyIndex + Mathf.Sign(firstEmptyIndex - 1.0f))));
 					}
 				}
 
